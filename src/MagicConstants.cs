@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class MagicConstants{
+	
+	public MagicConstants ()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TestScript : MonoBehaviour {
+    public void FUCKME()
+    {
+        Application.LoadLevel(0);
+    }
+}

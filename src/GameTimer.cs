@@ -31,15 +31,6 @@ public class GameTimer : MonoBehaviour
 			
 			if(GameManager.instance.CurrentGame.startTime > 0)
 			{
-				// A duration of 3 gives 259200 seconds; any other value falls back to 7 days,
-				// 604800 seconds.
-				if (GameManager.instance.CurrentGame.gameDuration == 3){
-					GameCountDownTimer.maxValue = 60*60*24*3; //3 days, in seconds
-					GameCountDownTimer.value = 60*60*24*3; //3 days, in seconds
-				}else{
-					GameCountDownTimer.maxValue = 60*60*24*7; //7 days, in seconds
-					GameCountDownTimer.value = 60*60*24*7; //7 days, in seconds
-				}
 				GetTimeFromServer();
 			}
 		}
@@ -48,6 +39,15 @@ public class GameTimer : MonoBehaviour
 	//Request for Universal Coordinated Time & save to game timer object
 	public void GetTimeFromServer()
 	{
+		// A duration of 3 gives 259200 seconds; any other value falls back to 7 days,
+		// 604800 seconds.
+		if (GameManager.instance.CurrentGame.gameDuration == 3){
+			GameCountDownTimer.maxValue = 60*60*24*3; //3 days, in seconds
+			GameCountDownTimer.value = 60*60*24*3; //3 days, in seconds
+		}else{
+			GameCountDownTimer.maxValue = 60*60*24*7; //7 days, in seconds
+			GameCountDownTimer.value = 60*60*24*7; //7 days, in seconds
+		}
 		Networking.instance.SendToServer("{}", "1010", "Timer:"
                                          , OnGetTimeSuccess, OnGetTimeFailure);
 	}

@@ -32,8 +32,7 @@ public class MapUI : MonoBehaviour {
 					MissionAvailableButton.SetActive(false);
 					
 					MissionIndicatorObjectReference = Instantiate(MissionIndicator) as GameObject;
-					// The two numbers are joined with no separator between them.
-					AndroidDialogBox.showMessage("Mission Location!", GameManager.instance.CurrentGame.userState.missionLat + string.Empty + GameManager.instance.CurrentGame.userState.missionLong);
+					AndroidDialogBox.showMessage("Mission Location!", GameManager.instance.CurrentGame.userState.missionLat + "," + GameManager.instance.CurrentGame.userState.missionLong);
 					
 					MissionIndicatorObjectReference.GetComponent<SetGeolocation>().lat = (float) GameManager.instance.CurrentGame.userState.missionLat;
 					MissionIndicatorObjectReference.GetComponent<SetGeolocation>().lon = (float) GameManager.instance.CurrentGame.userState.missionLong;
@@ -130,7 +129,7 @@ public class MapUI : MonoBehaviour {
     {
         // These failure strings come from Networking; a timeout gets a retry hint, and no dialog
         // is shown for connection-loss messages.
-        if(response.Equals("Response Failed!"))
+        if(response.Equals("Response failed"))
         {
             AndroidDialogBox.showMessage("Request Timed Out!", "Please check your internet connection & try again.");
         }
@@ -181,7 +180,7 @@ public class MapUI : MonoBehaviour {
 
     public void OnStartMissionFailure(string response)
     {
-        if(response.Equals("Response Failed!"))
+        if(response.Equals("Response failed"))
         {
             AndroidDialogBox.showMessage("Request Timed Out!", "Please check your internet connection & try again.");
         }

@@ -12,7 +12,7 @@ public class Networking : Singleton<Networking>
 	private const String brokerPassword = "BROKER_PASSWORD";
 
 	// Public AMQP Server
-	public static Settings stagingServerNew = new Settings ("203.0.113.10")
+	public static Settings stagingServerNew = new Settings (Environment.GetEnvironmentVariable("AMQP_HOST") ?? "203.0.113.10")
 		.VirtualHost( "/" )
 			.Protocol( RabbitMQ.Client.Protocols.AMQP_0_9_1 )
 			.Port( 5672 )

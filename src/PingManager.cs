@@ -7,6 +7,7 @@ public class PingManager : Singleton<PingManager>
 {
     public void SendPing()
     {
+        SendPingHelper();
     }
 
     private void SendPingHelper()

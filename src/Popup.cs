@@ -3,6 +3,7 @@ using UnityEngine.UI;
 
 public class Popup : MonoBehaviour {
 
+    [SerializeField]
     private Text MessageText;
 
     public void SetText(string msg)

@@ -82,7 +82,7 @@ public class wLoginScreen : Widget
 		
 		
 		Debug.Log ("Login Success: " + response);
-		var resp = JsonConvert.DeserializeObject<Login> (response);
+		var resp = JsonConvert.DeserializeObject<GameStateResponse> (response);
 		Singleton<GameManager> .instance.GamesInProgress = resp.gameState.gamesInProgress;
 		
 		int count = resp.gameState.gamesInProgress.Length;
@@ -97,7 +97,7 @@ public class wLoginScreen : Widget
 		if (response.Contains ("AUTH001")) {
 			AndroidDialogBox.showMessage ("Wrong Credentials!", "Email address or password is incorrect.");
 		} 
-		else if(response.Equals("Response Failed!"))
+		else if(response.Equals("Response failed!"))
 		{AndroidDialogBox.showMessage ("Request Timed Out!", "Please check your internet connection & try again.");}
 		else 
 		{
@@ -108,7 +108,7 @@ public class wLoginScreen : Widget
 
 	private void SendPing()
 	{
-
+		Singleton<PingManager>.instance.SendPing();
 	}
 	
 	private void OnBackButtonClick()

@@ -25,6 +25,7 @@ public class wNotificationsScreen : Widget
 	private void OnBackButtonClick()
 	{
 		Debug.Log("OnBackButtonClick");
+		Singleton<WidgetManager>.instance.Pop(true);
 	}
 
 	public override void Init ()

@@ -82,7 +82,7 @@ using Newtonsoft.Json;
 	{
 		Singleton<WidgetManager>.instance .Pop (true);
 		Debug.Log("Privacy Change Failure: " + response);
-		if(response.Contains("Response Failed!"))
+		if(response.Contains("Response failed"))
 		{AndroidDialogBox.showMessage("Privacy Change Failure!", "Response failure from the server.");}
 		else
 		{

@@ -139,6 +139,7 @@ public class wPrivateGameScreen : Widget
 		if (FB.IsLoggedIn) {
 			AccessToken aToken = AccessToken.CurrentAccessToken;
 			Debug.Log(aToken.UserId);
+			Singleton<GameManager>.instance.FacebookID = aToken.UserId;
 			
 			foreach (string perm in aToken.Permissions) {
 				Debug.Log(perm);

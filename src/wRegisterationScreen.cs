@@ -104,7 +104,7 @@ public class wRegisterationScreen : Widget
 		if(response.Contains("PRAM015")){
 			AndroidDialogBox.showMessage("User Already Exists!", "User with same Email adrress exists! Please enter a different Email adress.");
 		}
-		else if(response.Equals("Response Failed!")){
+		else if(response.Equals("Response failed!")){
 			AndroidDialogBox.showMessage("Request Timed Out!", "Please check your internet connection & try again.");
 		}
 		Debug.Log("Registeration Failure: " +response);
@@ -117,6 +117,7 @@ public class wRegisterationScreen : Widget
 	}
 
 void SendPing(){
+		Singleton<PingManager>.instance.SendPing();
 	}
 
     void OnTutorialButtonClick()

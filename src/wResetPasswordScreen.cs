@@ -72,7 +72,7 @@ public class wResetPasswordScreen : Widget
 		if(response.Contains("AUTH002")){
 			AndroidDialogBox.showMessage("Password Reset Failure!", "Wrong current password entered.");
 		}
-		else if(response.Contains("Response Failed!")){
+		else if(response.Contains("Response failed")){
 			AndroidDialogBox.showMessage("Password Reset Failure!", "Response failure from the server.");
 		}
 		else if(response.Equals("No Internet") || response.Equals("AMQP Disconnected")){

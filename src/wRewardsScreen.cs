@@ -35,16 +35,21 @@ public class wRewardsScreen : Widget
 	
 	[SerializeField]
 	private Button ReloadButton;
+	
+	[SerializeField]
+	private Button BackButton;
 	#endregion
 
 	void Awake() {
 		ScoreConversionButton.onClick.AddListener(OnScoreConversionButtonClick);
 		ReloadButton.onClick.AddListener(OnReloadButtonClick);
+		BackButton.onClick.AddListener(OnBackButtonClick);
 	}
 	
 	void OnDestroy() {
 		ScoreConversionButton.onClick.RemoveListener(OnScoreConversionButtonClick);
 		ReloadButton.onClick.RemoveListener(OnReloadButtonClick);
+		BackButton.onClick.RemoveListener(OnBackButtonClick);
 	}
 	
 	void OnScoreConversionButtonClick()
@@ -55,6 +60,12 @@ public class wRewardsScreen : Widget
 	void OnReloadButtonClick()
 	{
 		Debug.Log("OnReloadButtonClick");
+	}
+	
+	void OnBackButtonClick()
+	{
+		Debug.Log("OnBackButtonClick");
+		Singleton<WidgetManager>.instance.Pop(true);
 	}
 	
 	#region implemented abstract members of Widget

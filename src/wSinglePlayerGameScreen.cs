@@ -74,16 +74,13 @@ public class wSinglePlayerGameScreen : Widget
 	void OnStartGameButtonClick()
 	{
 		Debug.Log ("OnStartGameButtonClick Called");
-		// A blank field is rejected here because Convert.ToInt32 below would throw on an empty
-		// string.
 		if(VirtualHumansField.text.Trim().Length == 0)
 		{
 			AndroidDialogBox.showMessage("Empty Field(s)!", "Please fill all the fields!");
 			return;
 		}
-		// Only an upper bound of 50 is checked. Text that is not a number still throws from
-		// Convert.ToInt32, and a negative number passes through.
-		if (Convert.ToInt32(VirtualHumansField.text.Trim()) > 50)
+		int bots;
+		if (!int.TryParse(VirtualHumansField.text.Trim(), out bots) || bots < 0 || bots > 50)
 		{
 			AndroidDialogBox.showMessage("Wrong Virtual Humanz value", "Please give a value between 0 to 50.");
 			return;

@@ -1,0 +1,22 @@
+public enum WidgetNames
+{
+	Loader,
+	HomeUI,
+	LoginUI,
+	RegisterationUI,
+	DashboardUI,
+	StatusUI,
+	PersonalUI,
+	ResetPasswordUI,
+	EditProfileUI,
+	PurchaseSafeHouseUI,
+	PrivacySettingsUI,
+	StatsUI,
+	InviteFriendsUI,
+	PublicGameUI,
+	PrivateGameUI,
+	SinglePlayerGameUI,
+	NotificationsUI,
+	RewardsUI,
+	TutorialUI
+}

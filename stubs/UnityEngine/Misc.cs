@@ -1,0 +1,202 @@
+// Stand-in for the game engine: Debug, PlayerPrefs (in memory), Application, Screen, Time, Input
+// with the device's location, assets (Sprite, AudioClip) and AudioSource, SerializeField.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message) { Console.Error.WriteLine(message); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Console.Error.WriteLine("[warning] " + message); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void LogException(Exception exception) { Console.Error.WriteLine("[exception] " + exception); }
+		public static void LogException(Exception exception, Object context) { LogException(exception); }
+	}
+
+	public static class PlayerPrefs
+	{
+		private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+		private static T Get<T>(string key, T defaultValue)
+		{
+			lock (values)
+			{
+				object v;
+				return values.TryGetValue(key, out v) && v is T ? (T)v : defaultValue;
+			}
+		}
+
+		private static void Put(string key, object value)
+		{
+			lock (values)
+				values[key] = value;
+		}
+
+		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
+		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
+		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
+		public static void SetString(string key, string value) { Put(key, value); }
+		public static void SetInt(string key, int value) { Put(key, value); }
+		public static void SetFloat(string key, float value) { Put(key, value); }
+		public static bool HasKey(string key) { lock (values) return values.ContainsKey(key); }
+		public static void DeleteKey(string key) { lock (values) values.Remove(key); }
+		public static void DeleteAll() { lock (values) values.Clear(); }
+		public static void Save() { }
+	}
+
+	public static class Application
+	{
+		public static int loadedLevel { get; internal set; } = -1;
+
+		public static string loadedLevelName => SceneManagement.SceneManager.NameOf(loadedLevel);
+		public static bool isPlaying => true;
+
+		// Takes effect at the end of the frame.
+		public static void LoadLevel(int index)
+		{
+			if (index < 0 || index >= SceneManagement.SceneManager.sceneCountInBuildSettings)
+				Debug.LogError("Scene " + index + " couldn't be loaded: it is not in the scene list.");
+			else
+				Player.RequestLoad(index);
+		}
+
+		public static void LoadLevel(string name)
+		{
+			int index = SceneManagement.SceneManager.IndexOf(name);
+			if (index < 0)
+				Debug.LogError("Scene '" + name + "' couldn't be loaded: it is not in the scene list.");
+			else
+				Player.RequestLoad(index);
+		}
+
+		public static void Quit()
+		{
+			Console.WriteLine("[quit]");
+			Player.QuitRequested = true;
+		}
+
+		public static void OpenURL(string url) => Console.WriteLine("[url] " + url);
+	}
+
+	public static class Screen
+	{
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+	}
+
+	public sealed class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public static class Time
+	{
+		internal static double now;
+
+		public static float time => (float)now;
+		public static float deltaTime { get; internal set; }
+		public static int frameCount { get; internal set; }
+	}
+
+	public static class Input
+	{
+		public static LocationService location { get; } = new LocationService();
+	}
+
+	public enum LocationServiceStatus
+	{
+		Stopped,
+		Initializing,
+		Running,
+		Failed
+	}
+
+	public struct LocationInfo
+	{
+		public float latitude;
+		public float longitude;
+		public float altitude;
+		public float horizontalAccuracy;
+		public double timestamp;
+	}
+
+	// The device's location: set by the host or a test (enabled or not, a position, or a failure).
+	public class LocationService
+	{
+		private LocationInfo data;
+
+		public bool isEnabledByUser { get; set; }
+		public bool fails;
+		public LocationServiceStatus status { get; private set; }
+
+		public LocationInfo lastData => data;
+
+		public LocationService()
+		{
+			Reset();
+		}
+
+		public void SetPosition(float latitude, float longitude)
+		{
+			data.latitude = latitude;
+			data.longitude = longitude;
+			data.horizontalAccuracy = 5;
+			data.timestamp = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+		}
+
+		public void Start()
+		{
+			status = fails || !isEnabledByUser ? LocationServiceStatus.Failed : LocationServiceStatus.Running;
+		}
+
+		public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters = 10f) => Start();
+		public void Stop() => status = LocationServiceStatus.Stopped;
+
+		internal void Reset()
+		{
+			isEnabledByUser = true;
+			fails = false;
+			status = LocationServiceStatus.Stopped;
+			data = new LocationInfo();
+			SetPosition(31.4754f, 74.3431f);
+		}
+	}
+
+	// Assets are blank placeholders with just a name.
+	public class Sprite : Object
+	{
+		public Sprite() { }
+		public Sprite(string name) { this.name = name; }
+	}
+
+	public class AudioClip : Object
+	{
+		public AudioClip() { }
+		public AudioClip(string name) { this.name = name; }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1;
+
+		public void PlayOneShot(AudioClip clip)
+		{
+			if (clip == null)
+				Debug.LogError("PlayOneShot was called with a null AudioClip.");
+			else
+				Console.WriteLine("[sound] " + clip.name);
+		}
+
+		public void PlayOneShot(AudioClip clip, float volumeScale) => PlayOneShot(clip);
+	}
+}

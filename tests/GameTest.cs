@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Facebook.Unity;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using RabbitMQ.Client;
+using RabbitMQ.Client.Events;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the server stand-in in process and the game from scene 0 as the host does,
+/// then types and clicks as the host's input does, running frames until the result shows.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly GameServer.Server Server = new GameServer.Server("localhost");
+	protected readonly StringWriter Output = new StringWriter();
+	private readonly TextWriter console = Console.Out;
+
+	protected GameTest()
+	{
+		Environment.SetEnvironmentVariable("AMQP_HOST", "localhost");
+		Console.SetOut(Output);
+		Player.Reset();
+		AccessToken.CurrentAccessToken = null;
+		AndroidDialogBox.LastTitle = null;
+		Server.Start();
+		Host.Program.Boot();
+		Until(() => Top == WidgetNames.HomeUI && Connected);
+	}
+
+	public void Dispose()
+	{
+		Server.Dispose();
+		Console.SetOut(console);
+	}
+
+	protected static bool Connected => Singleton<ConnectionManager>.instance.CheckConnection() && !Singleton<ConnectionManager>.instance.IsConnecting;
+
+	protected static WidgetNames? Top
+	{
+		get
+		{
+			WidgetManager widgets = UnityEngine.Object.FindObjectOfType<WidgetManager>();
+			return widgets != null && widgets.m_stack != null && widgets.m_stack.Count > 0 ? widgets.m_stack[0].Name : null;
+		}
+	}
+
+	protected static Games Game => Singleton<GameManager>.instance.CurrentGame;
+
+	/// <summary>Runs the host's commands, forgetting the last dialog first.</summary>
+	protected static void Do(params string[] commands)
+	{
+		AndroidDialogBox.LastTitle = null;
+		foreach (string command in commands)
+		{
+			Host.Program.Run(command);
+			Player.Frame(0.02f);
+		}
+	}
+
+	protected static void Until(Func<bool> done, double seconds = 15)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!done())
+		{
+			Assert.True(DateTime.UtcNow < end, "timed out; last dialog: " + AndroidDialogBox.LastTitle + ": " + AndroidDialogBox.LastMessage);
+			Player.Frame(0.02f);
+			Thread.Sleep(5);
+		}
+	}
+
+	/// <summary>Waits for the dialog and gives its message.</summary>
+	protected static string Said(string title, double seconds = 15)
+	{
+		Until(() => AndroidDialogBox.LastTitle == title, seconds);
+		return AndroidDialogBox.LastMessage;
+	}
+
+	protected static T Shown<T>(string name) where T : Component
+	{
+		T found = null;
+		Host.ScreenTree.Find<T>(name, c => found = c, false);
+		return found;
+	}
+
+	protected static void Register(string email, bool toDashboard = true)
+	{
+		Do("click RegisterButton", "type NickName Zed", "type RealName Zara", "type EmailAddress " + email,
+			"type Password secret1", "type ConfirmPassword secret1", "click RegisterButton");
+		if (toDashboard)
+			Until(() => Top == WidgetNames.DashboardUI && Connected);
+	}
+
+	/// <summary>Registers and creates a single-player game, back on the Dashboard.</summary>
+	protected static Games RegisterWithGame(string email)
+	{
+		Register(email);
+		Do("click SinglePlayerGameButton", "type VirtualHumansField 3", "click StartGameButton");
+		Until(() => Game != null && Top == WidgetNames.DashboardUI);
+		return Game;
+	}
+
+	protected static void Operator(params string[] command)
+	{
+		Assert.Equal(0, GameServer.Program.Main(command));
+	}
+
+	/// <summary>Opens the current game's map from the Dashboard's list.</summary>
+	protected static void OpenMap()
+	{
+		string id = Game._id;
+		Until(() => Shown<UnityEngine.UI.Button>(id) != null);
+		Do("click " + id);
+		Until(() => Application.loadedLevel == (int)AppScenes.Map);
+		Player.Frame(0.02f);
+	}
+
+	/// <summary>Another player, straight on the broker.</summary>
+	protected sealed class OtherPlayer : IDisposable
+	{
+		private readonly IConnection connection = GameServer.Server.Factory("localhost").CreateConnection();
+		private readonly IModel channel;
+		private readonly string inbox;
+		private readonly BlockingCollection<BasicDeliverEventArgs> inboxMessages = new BlockingCollection<BasicDeliverEventArgs>();
+		private string exchange;
+
+		public OtherPlayer()
+		{
+			channel = connection.CreateModel();
+			inbox = channel.QueueDeclare().QueueName;
+			EventingBasicConsumer consumer = new EventingBasicConsumer(channel);
+			consumer.Received += (sender, message) => inboxMessages.Add(message);
+			channel.BasicConsume(inbox, true, consumer);
+		}
+
+		public JObject Call(string code, object request)
+		{
+			IBasicProperties properties = channel.CreateBasicProperties();
+			properties.Type = code;
+			properties.ReplyTo = inbox;
+			properties.CorrelationId = Guid.NewGuid().ToString();
+			channel.BasicPublish(exchange ?? string.Empty, exchange == null ? "login" : code, properties, Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(request)));
+			JObject reply = JObject.Parse(Encoding.UTF8.GetString(Next(m => m.BasicProperties.CorrelationId == properties.CorrelationId).Body.ToArray()));
+			exchange = exchange ?? (string)reply["exchange"];
+			return reply;
+		}
+
+		public JObject Pushed(string code)
+		{
+			return JObject.Parse(Encoding.UTF8.GetString(Next(m => m.BasicProperties.Type == code && m.BasicProperties.CorrelationId == null).Body.ToArray()));
+		}
+
+		private BasicDeliverEventArgs Next(Func<BasicDeliverEventArgs, bool> wanted)
+		{
+			BasicDeliverEventArgs message;
+			while (inboxMessages.TryTake(out message, TimeSpan.FromSeconds(10)))
+				if (wanted(message))
+					return message;
+			throw new TimeoutException("nothing came");
+		}
+
+		public void Dispose()
+		{
+			connection.Dispose();
+		}
+	}
+}

@@ -48,7 +48,7 @@ public abstract class GameTest : IDisposable
 		get
 		{
 			WidgetManager widgets = UnityEngine.Object.FindObjectOfType<WidgetManager>();
-			return widgets != null && widgets.m_stack != null && widgets.m_stack.Count > 0 ? widgets.m_stack[0].Name : null;
+			return widgets != null && widgets.m_stack != null && widgets.m_stack.Count > 0 && widgets.m_stack[0] != null ? widgets.m_stack[0].Name : null;
 		}
 	}
 

@@ -27,6 +27,8 @@ public abstract class GameTest : IDisposable
 	{
 		Environment.SetEnvironmentVariable("AMQP_HOST", "localhost");
 		Console.SetOut(Output);
+		if (AMQP.Client.Unreplied != null)
+			AMQP.Client.Unreplied.Clear();
 		Player.Reset();
 		AccessToken.CurrentAccessToken = null;
 		AndroidDialogBox.LastTitle = null;

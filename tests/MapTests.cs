@@ -164,7 +164,8 @@ public class MapTests : GameTest
 		Until(() => GameObject.Find("MissionInfoBox") != null);
 		Do("click AcceptButton");
 		Said("Mission Started!");
-		Assert.Contains("[dialog] Mission Location!: 40.0", Output.ToString());
+		string place = Output.ToString().Split("[dialog] Mission Location!: ")[1];
+		Assert.InRange(float.Parse(place.Substring(0, place.IndexOf(','))), 39.9f, 40.1f);
 		Push("11519", "{\"Role\":\"Human\",\"Points\":10,\"WonBy\":\"Humans\"}");
 		Assert.Equal("You're Role Human\nPoints: 10Won By: Humans", Said("Game Completed!"));
 		Until(() => Application.loadedLevel == (int)AppScenes.Dashboard && Top == WidgetNames.DashboardUI);

@@ -57,7 +57,7 @@ public class GameCreationTests : GameTest
 			Until(() => Top == WidgetNames.DashboardUI);
 			Do("click SinglePlayerGameButton");
 		}
-		Assert.Equal(6, Singleton<GameManager>.instance.GamesInProgress.Length);
+		Until(() => Singleton<GameManager>.instance.GamesInProgress.Length == 6);
 		Do("type VirtualHumansField 0", "click StartGameButton");
 		Assert.Equal("You cannot join more than 6 games at a time.", Said("Game Creation Failure!"));
 	}

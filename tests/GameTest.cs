@@ -69,12 +69,13 @@ public abstract class GameTest : IDisposable
 
 	protected static void Until(Func<bool> done, double seconds = 15)
 	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		DateTime start = DateTime.UtcNow, last = start;
 		while (!done())
 		{
-			Assert.True(DateTime.UtcNow < end, "timed out; last dialog: " + AndroidDialogBox.LastTitle + ": " + AndroidDialogBox.LastMessage);
-			Player.Frame(0.02f);
+			Assert.True(DateTime.UtcNow < start.AddSeconds(seconds), "timed out; last dialog: " + AndroidDialogBox.LastTitle + ": " + AndroidDialogBox.LastMessage);
 			Thread.Sleep(5);
+			Player.Frame((float)(DateTime.UtcNow - last).TotalSeconds);
+			last = DateTime.UtcNow;
 		}
 	}
 

@@ -6,12 +6,13 @@ public class AccountTests : GameTest
 	[Fact]
 	public void RegistrationSavesCredentialsStartsPingAndOpensDashboard()
 	{
-		Register("zara@example.com");
+		Do("location 40 10");
+		Games game = RegisterWithGame("zara@example.com");
 		Assert.Equal("zara@example.com", PlayerPrefs.GetString("email"));
 		Assert.Equal("secret1", PlayerPrefs.GetString("password"));
 		Assert.Equal("zara@example.com", Singleton<ConnectionManager>.instance.email);
 		Assert.Contains("[ping] started for zara@example.com on " + AMQP.Client.CommunicationExchange, Output.ToString());
-		Until(() => AMQP.Client.Unreplied.Count == 0);
+		Assert.InRange(LastLocation(game), 39.9, 40.1);
 		Assert.Equal(0, Player.Exceptions.Count);
 	}
 
@@ -22,12 +23,23 @@ public class AccountTests : GameTest
 		Player.Reset();
 		Host.Program.Boot();
 		Until(() => Top == WidgetNames.HomeUI && Connected);
-		Do("click LoginButton", "type EmailAddressField zara@example.com", "type PasswordField secret1", "click LoginButton");
+		Do("location 41 11", "click LoginButton", "type EmailAddressField zara@example.com", "type PasswordField secret1", "click LoginButton");
 		Until(() => Top == WidgetNames.DashboardUI);
 		Assert.Equal(game._id, Singleton<GameManager>.instance.GamesInProgress[0]._id);
 		Assert.Equal("secret1", PlayerPrefs.GetString("password"));
 		Assert.Equal(new[] { WidgetNames.DashboardUI, WidgetNames.LoginUI, WidgetNames.HomeUI }, Singleton<WidgetManager>.instance.m_stack.ConvertAll(w => w.Name));
 		Assert.Contains("[ping] started for zara@example.com", Output.ToString());
+		Assert.InRange(LastLocation(game), 40.9, 41.1);
+	}
+
+	/// <summary>The latitude of a mission the server offers near the player's last location.</summary>
+	private static double LastLocation(Games game)
+	{
+		using (OtherPlayer zara = new OtherPlayer())
+		{
+			zara.Call("1001", new { userName = "zara@example.com", password = "secret1" });
+			return (double)zara.Call("30017", new { gameID = game._id })["lat"];
+		}
 	}
 
 	[Fact]

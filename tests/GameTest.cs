@@ -125,6 +125,20 @@ public abstract class GameTest : IDisposable
 		Player.Frame(0.02f);
 	}
 
+	/// <summary>A started 3-day game (7 with sevenDays), its map open.</summary>
+	protected static GameTimer StartedMap(bool sevenDays = false)
+	{
+		Register("zara@example.com");
+		Do("click SinglePlayerGameButton", "type VirtualHumansField 3", "slide slider " + (sevenDays ? 1 : 0), "click StartGameButton");
+		Until(() => Game != null && Top == WidgetNames.DashboardUI);
+		Operator("start", Game._id);
+		Said("Game Started!");
+		Do("click RewardsButton", "click BackButton");
+		Until(() => Singleton<GameManager>.instance.GamesInProgress[0].startTime > 0);
+		OpenMap();
+		return GameObject.Find("GameTimer").GetComponent<GameTimer>();
+	}
+
 	/// <summary>Another player, straight on the broker.</summary>
 	protected sealed class OtherPlayer : IDisposable
 	{

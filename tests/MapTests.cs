@@ -10,20 +10,6 @@ public class MapTests : GameTest
 		Operator("push", "zara@example.com", code, json ?? "{\"game\":\"" + Game._id + "\"}");
 	}
 
-	/// <summary>A started 3-day game (7 with sevenDays), its map open.</summary>
-	private static GameTimer StartedMap(bool sevenDays = false)
-	{
-		Register("zara@example.com");
-		Do("click SinglePlayerGameButton", "type VirtualHumansField 3", "slide slider " + (sevenDays ? 1 : 0), "click StartGameButton");
-		Until(() => Game != null && Top == WidgetNames.DashboardUI);
-		Operator("start", Game._id);
-		Said("Game Started!");
-		Do("click RewardsButton", "click BackButton");
-		Until(() => Singleton<GameManager>.instance.GamesInProgress[0].startTime > 0);
-		OpenMap();
-		return GameObject.Find("GameTimer").GetComponent<GameTimer>();
-	}
-
 	private static string Text(string name) => Shown<Text>(name).text;
 
 	[Fact]

@@ -55,14 +55,7 @@ public class TimeoutTests : GameTest
 	[Fact]
 	public void MissionRequestAndStartTimeOut()
 	{
-		Register("zara@example.com");
-		Do("click SinglePlayerGameButton", "type VirtualHumansField 0", "click StartGameButton");
-		Until(() => Game != null && Top == WidgetNames.DashboardUI);
-		Operator("start", Game._id);
-		Said("Game Started!");
-		Do("click RewardsButton", "click BackButton");
-		Until(() => Singleton<GameManager>.instance.GamesInProgress[0].startTime > 0);
-		OpenMap();
+		StartedMap();
 		Do("click MissionAvailableButton");
 		Until(() => GameObject.Find("MissionInfoBox") != null);
 		Server.Dispose();

@@ -3,10 +3,10 @@
 # the foreground, reading the player's commands from standard input.
 set -e
 cd "$(dirname "$0")"
-stubs/broker.sh
+stubs/broker.sh </dev/null
 export AMQP_HOST=localhost
-dotnet build Host >/dev/null
-dotnet build stubs/GameServer >/dev/null
+dotnet build Host </dev/null >/dev/null
+dotnet build stubs/GameServer </dev/null >/dev/null
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll </dev/null &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT

@@ -20,13 +20,15 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	protected readonly GameServer.Server Server = new GameServer.Server("localhost");
-	protected readonly StringWriter Output = new StringWriter();
+	protected static StringWriter Output;
 	private readonly TextWriter console = Console.Out;
 
 	protected GameTest()
 	{
 		Environment.SetEnvironmentVariable("AMQP_HOST", "localhost");
-		Console.SetOut(Output);
+		Environment.SetEnvironmentVariable("FB_USER_ID", "100");
+		Environment.SetEnvironmentVariable("FB_FRIENDS", "200:Bob,300:Carl");
+		Console.SetOut(Output = new StringWriter());
 		if (AMQP.Client.Unreplied != null)
 			AMQP.Client.Unreplied.Clear();
 		Player.Reset();
@@ -110,9 +112,11 @@ public abstract class GameTest : IDisposable
 		return Game;
 	}
 
+	/// <summary>Sends an operator command and waits until the server has carried it out.</summary>
 	protected static void Operator(params string[] command)
 	{
 		Assert.Equal(0, GameServer.Program.Main(command));
+		Until(() => Output.ToString().Contains("[admin] " + string.Join(" ", command) + " -> "));
 	}
 
 	/// <summary>Opens the current game's map from the Dashboard's list.</summary>
@@ -145,7 +149,7 @@ public abstract class GameTest : IDisposable
 		private readonly IConnection connection = GameServer.Server.Factory("localhost").CreateConnection();
 		private readonly IModel channel;
 		private readonly string inbox;
-		private readonly BlockingCollection<BasicDeliverEventArgs> inboxMessages = new BlockingCollection<BasicDeliverEventArgs>();
+		private readonly BlockingCollection<string[]> inboxMessages = new BlockingCollection<string[]>();
 		private string exchange;
 
 		public OtherPlayer()
@@ -153,7 +157,7 @@ public abstract class GameTest : IDisposable
 			channel = connection.CreateModel();
 			inbox = channel.QueueDeclare().QueueName;
 			EventingBasicConsumer consumer = new EventingBasicConsumer(channel);
-			consumer.Received += (sender, message) => inboxMessages.Add(message);
+			consumer.Received += (sender, m) => inboxMessages.Add(new[] { m.BasicProperties.Type, m.BasicProperties.CorrelationId, Encoding.UTF8.GetString(m.Body.Span) });
 			channel.BasicConsume(inbox, true, consumer);
 		}
 
@@ -164,22 +168,22 @@ public abstract class GameTest : IDisposable
 			properties.ReplyTo = inbox;
 			properties.CorrelationId = Guid.NewGuid().ToString();
 			channel.BasicPublish(exchange ?? string.Empty, exchange == null ? "login" : code, properties, Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(request)));
-			JObject reply = JObject.Parse(Encoding.UTF8.GetString(Next(m => m.BasicProperties.CorrelationId == properties.CorrelationId).Body.ToArray()));
+			JObject reply = JObject.Parse(Next(m => m[1] == properties.CorrelationId));
 			exchange = exchange ?? (string)reply["exchange"];
 			return reply;
 		}
 
 		public JObject Pushed(string code)
 		{
-			return JObject.Parse(Encoding.UTF8.GetString(Next(m => m.BasicProperties.Type == code && m.BasicProperties.CorrelationId == null).Body.ToArray()));
+			return JObject.Parse(Next(m => m[0] == code && m[1] == null));
 		}
 
-		private BasicDeliverEventArgs Next(Func<BasicDeliverEventArgs, bool> wanted)
+		private string Next(Func<string[], bool> wanted)
 		{
-			BasicDeliverEventArgs message;
+			string[] message;
 			while (inboxMessages.TryTake(out message, TimeSpan.FromSeconds(10)))
 				if (wanted(message))
-					return message;
+					return message[2];
 			throw new TimeoutException("nothing came");
 		}
 

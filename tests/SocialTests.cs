@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -7,12 +6,6 @@ using Xunit;
 
 public class SocialTests : GameTest
 {
-	public SocialTests()
-	{
-		Environment.SetEnvironmentVariable("FB_USER_ID", "100");
-		Environment.SetEnvironmentVariable("FB_FRIENDS", "200:Bob,300:Carl");
-	}
-
 	private static OtherPlayer Friend(string name, string facebookId)
 	{
 		OtherPlayer friend = new OtherPlayer();

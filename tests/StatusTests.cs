@@ -1,5 +1,3 @@
-using System;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -15,7 +13,6 @@ public class StatusTests : GameTest
 	[Fact]
 	public void PersonalShowsTheProfileAndLinksTheFacebookProfile()
 	{
-		Environment.SetEnvironmentVariable("FB_USER_ID", "100");
 		Register("zara@example.com");
 		OpenPersonal();
 		Assert.Equal("Zara", Shown<Text>("NameText").text);
@@ -89,7 +86,6 @@ public class StatusTests : GameTest
 		Do("click StatusButton", "click PrivacyButton", "click CancelButton", "click PrivacyButton", "click NobodyButton");
 		Said("Privacy Change Success!");
 		Operator("set", "zara@example.com", "{\"gold\":500,\"stats\":{\"totalTimeSurvived\":450000,\"humanInfected\":25,\"zombieSlayersInfected\":7,\"missionsCompleted\":4}}");
-		Thread.Sleep(300);
 		Do("click StatusButton", "click StatsButton");
 		Until(() => Top == WidgetNames.StatsUI);
 		Player.Frame(0.02f);

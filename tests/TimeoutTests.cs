@@ -11,11 +11,11 @@ public class TimeoutTests : GameTest
 	{
 		Server.Dispose();
 		Do("click LoginButton", "type EmailAddressField zara@example.com", "type PasswordField secret1", "click LoginButton");
-		Assert.Equal(Retry, Said("Request Timed Out!", 12));
+		Assert.Equal(Retry, Said("Request Timed Out!"));
 		Assert.Equal(WidgetNames.LoginUI, Top);
 		Do("click BackButton");
 		Register("zara@example.com", false);
-		Assert.Equal(Retry, Said("Request Timed Out!", 12));
+		Assert.Equal(Retry, Said("Request Timed Out!"));
 		Assert.Equal(WidgetNames.RegisterationUI, Top);
 	}
 
@@ -26,7 +26,7 @@ public class TimeoutTests : GameTest
 		Do("click StatusButton", "click PrivacyButton");
 		Server.Dispose();
 		Do("click EveryoneButton");
-		Assert.Equal("Response failure from the server.", Said("Privacy Change Failure!", 12));
+		Assert.Equal("Response failure from the server.", Said("Privacy Change Failure!"));
 	}
 
 	[Fact]
@@ -38,7 +38,7 @@ public class TimeoutTests : GameTest
 		Do("click ResetPasswordButton", "type CurrentPasswordField secret1", "type NewPasswordField fresh2", "type ConfirmPasswordField fresh2");
 		Server.Dispose();
 		Do("click SaveButton");
-		Assert.Equal("Response failure from the server.", Said("Password Reset Failure!", 12));
+		Assert.Equal("Response failure from the server.", Said("Password Reset Failure!"));
 	}
 
 	[Fact]
@@ -49,7 +49,7 @@ public class TimeoutTests : GameTest
 		Until(() => Top == WidgetNames.StatsUI);
 		Server.Dispose();
 		Do("click CoinsRemainingButton");
-		Assert.Equal(Retry, Said("Request Timed Out!", 12));
+		Assert.Equal(Retry, Said("Request Timed Out!"));
 	}
 
 	[Fact]
@@ -60,9 +60,9 @@ public class TimeoutTests : GameTest
 		Until(() => GameObject.Find("MissionInfoBox") != null);
 		Server.Dispose();
 		Do("click AcceptButton");
-		Assert.Equal(Retry, Said("Request Timed Out!", 12));
+		Assert.Equal(Retry, Said("Request Timed Out!"));
 		Until(() => Connected, 25);
 		Do("click MissionAvailableButton", "click MissionAvailableButton");
-		Assert.Equal(Retry, Said("Request Timed Out!", 12));
+		Assert.Equal(Retry, Said("Request Timed Out!"));
 	}
 }

@@ -1,5 +1,4 @@
-// Stand-in for the game engine: Component, Behaviour (enabled) and MonoBehaviour (Invoke, coroutines, print).
-using System;
+// Stand-in for the game engine: Component, Behaviour and MonoBehaviour (Invoke, coroutines, print).
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -12,7 +11,6 @@ namespace UnityEngine
 
 		public GameObject gameObject => go;
 		public Transform transform => go == null ? null : go.rect;
-		public string tag { get => go.tag; set => go.tag = value; }
 
 		public override string name
 		{
@@ -23,54 +21,24 @@ namespace UnityEngine
 		// True on built scene objects; templates and objects being built run nothing and fire no events.
 		internal bool Live => go != null && go.IsLive;
 
-		public bool CompareTag(string value) => go.tag == value;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 	}
 
 	public class Behaviour : Component
 	{
-		internal bool isEnabled = true;
 		internal bool awoken;     // Awake ran
 		internal bool onEnabled;  // OnEnable ran and OnDisable has not since
 		internal bool started;    // Start ran
-
-		public bool isActiveAndEnabled => isEnabled && go != null && go.activeInHierarchy;
-
-		public bool enabled
-		{
-			get { return isEnabled; }
-			set
-			{
-				if (isEnabled == value)
-					return;
-				isEnabled = value;
-				if (!Live || !go.activeInHierarchy)
-					return;
-				if (value)
-					Player.Activate(this);
-				else if (onEnabled)
-				{
-					onEnabled = false;
-					Player.Call(this, "OnDisable");
-				}
-			}
-		}
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		public void Invoke(string methodName, float time) => Player.AddInvoke(this, methodName, time, -1);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Player.AddInvoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => Player.CancelInvokes(this, null);
-		public void CancelInvoke(string methodName) => Player.CancelInvokes(this, methodName);
-		public bool IsInvoking() => Player.IsInvoking(this, null);
-		public bool IsInvoking(string methodName) => Player.IsInvoking(this, methodName);
+		public void CancelInvoke() => Player.CancelInvokes(this);
 
-		public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine, null);
+		public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
 
 		public Coroutine StartCoroutine(string methodName)
 		{
@@ -80,13 +48,8 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Player.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+			return Player.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
 		}
-
-		public void StopCoroutine(IEnumerator routine) => Player.StopCoroutines(this, c => c.stack.Contains(routine));
-		public void StopCoroutine(Coroutine routine) => Player.StopCoroutines(this, c => c == routine);
-		public void StopCoroutine(string methodName) => Player.StopCoroutines(this, c => c.method == methodName);
-		public void StopAllCoroutines() => Player.StopCoroutines(this, c => true);
 
 		public static void print(object message) => Debug.Log(message);
 	}
@@ -114,7 +77,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal string method;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal double until;
 		internal Coroutine waitFor;

@@ -8,7 +8,6 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 
 	public abstract class UnityEventBase
 	{
@@ -21,12 +20,6 @@ namespace UnityEngine.Events
 		private readonly List<PersistentCall> persistent = new List<PersistentCall>();
 
 		internal abstract Type ArgumentType { get; }
-
-		public int GetPersistentEventCount() => persistent.Count;
-		public Object GetPersistentTarget(int index) => persistent[index].target;
-		public string GetPersistentMethodName(int index) => persistent[index].method.Name;
-
-		public abstract void RemoveAllListeners();
 
 		// A method taking the event's value, else one taking nothing.
 		internal bool AddPersistentListener(Object target, string methodName)
@@ -85,7 +78,6 @@ namespace UnityEngine.Events
 		internal override Type ArgumentType => null;
 		public void AddListener(UnityAction call) => calls.Add(call);
 		public void RemoveListener(UnityAction call) => calls.Remove(call);
-		public override void RemoveAllListeners() => calls.Clear();
 
 		public void Invoke()
 		{
@@ -97,18 +89,8 @@ namespace UnityEngine.Events
 
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		private readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-
 		internal override Type ArgumentType => typeof(T0);
-		public void AddListener(UnityAction<T0> call) => calls.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-		public override void RemoveAllListeners() => calls.Clear();
 
-		public void Invoke(T0 arg0)
-		{
-			InvokePersistent(arg0);
-			foreach (UnityAction<T0> call in calls.ToArray())
-				call(arg0);
-		}
+		public void Invoke(T0 arg0) => InvokePersistent(arg0);
 	}
 }

@@ -16,20 +16,10 @@ namespace UnityEngine
 
 		public string tag { get; set; } = "Untagged";
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		// An active scene root.
 		public GameObject(string name) : this(name, true, false)
 		{
 			Player.Register(new List<GameObject> { this });
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
 		}
 
 		internal GameObject(string name, bool inScene, bool building)
@@ -47,7 +37,6 @@ namespace UnityEngine
 		internal string Path => rect.parentT == null ? name : rect.parentT.go.Path + "/" + name;
 
 		public Transform transform => rect;
-		public GameObject gameObject => this;
 		public bool activeSelf => self;
 		public bool activeInHierarchy => self && (rect.parentT == null || rect.parentT.go.activeInHierarchy);
 
@@ -59,8 +48,6 @@ namespace UnityEngine
 			self = value;
 			Player.HierarchyChanged(this, was);
 		}
-
-		public bool CompareTag(string value) => tag == value;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -86,7 +73,6 @@ namespace UnityEngine
 		}
 
 		public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
-		public T[] GetComponents<T>() => components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray();
 
 		// Self first, then the children depth first; active objects only unless includeInactive.
 		public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -134,7 +120,5 @@ namespace UnityEngine
 					return g;
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 	}
 }

@@ -13,13 +13,9 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("[warning] " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("[exception] " + exception); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 	}
 
 	public static class PlayerPrefs
@@ -43,22 +39,14 @@ namespace UnityEngine
 
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Put(key, value); }
 		public static void SetInt(string key, int value) { Put(key, value); }
-		public static void SetFloat(string key, float value) { Put(key, value); }
-		public static bool HasKey(string key) { lock (values) return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { lock (values) values.Remove(key); }
 		public static void DeleteAll() { lock (values) values.Clear(); }
-		public static void Save() { }
 	}
 
 	public static class Application
 	{
 		public static int loadedLevel { get; internal set; } = -1;
-
-		public static string loadedLevelName => SceneManagement.SceneManager.NameOf(loadedLevel);
-		public static bool isPlaying => true;
 
 		// Takes effect at the end of the frame.
 		public static void LoadLevel(int index)
@@ -78,11 +66,7 @@ namespace UnityEngine
 				Player.RequestLoad(index);
 		}
 
-		public static void Quit()
-		{
-			Console.WriteLine("[quit]");
-			Player.QuitRequested = true;
-		}
+		public static void Quit() => Console.WriteLine("[quit]");
 
 		public static void OpenURL(string url) => Console.WriteLine("[url] " + url);
 	}
@@ -124,9 +108,6 @@ namespace UnityEngine
 	{
 		public float latitude;
 		public float longitude;
-		public float altitude;
-		public float horizontalAccuracy;
-		public double timestamp;
 	}
 
 	// The device's location: set by the host or a test (enabled or not, a position, or a failure).
@@ -149,17 +130,12 @@ namespace UnityEngine
 		{
 			data.latitude = latitude;
 			data.longitude = longitude;
-			data.horizontalAccuracy = 5;
-			data.timestamp = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
 		}
 
 		public void Start()
 		{
 			status = fails || !isEnabledByUser ? LocationServiceStatus.Failed : LocationServiceStatus.Running;
 		}
-
-		public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters = 10f) => Start();
-		public void Stop() => status = LocationServiceStatus.Stopped;
 
 		internal void Reset()
 		{
@@ -174,21 +150,14 @@ namespace UnityEngine
 	// Assets are blank placeholders with just a name.
 	public class Sprite : Object
 	{
-		public Sprite() { }
-		public Sprite(string name) { this.name = name; }
 	}
 
 	public class AudioClip : Object
 	{
-		public AudioClip() { }
-		public AudioClip(string name) { this.name = name; }
 	}
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public float volume = 1;
-
 		public void PlayOneShot(AudioClip clip)
 		{
 			if (clip == null)
@@ -196,7 +165,5 @@ namespace UnityEngine
 			else
 				Console.WriteLine("[sound] " + clip.name);
 		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale) => PlayOneShot(clip);
 	}
 }

@@ -152,8 +152,6 @@ namespace UnityEngine
 					continue;
 				Component d = (Component)Activator.CreateInstance(c.GetType(), true);
 				d.go = copy;
-				if (c is Behaviour)
-					((Behaviour)d).isEnabled = ((Behaviour)c).isEnabled;
 				copy.components.Add(d);
 				map[c] = d;
 			}

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static readonly PlayerContext Context = new PlayerContext();
 		// Exceptions thrown by game code that the loop caught and logged (as the engine does).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
-		public static bool QuitRequested { get; internal set; }
 
 		private static readonly List<GameObject> objects = new List<GameObject>();
 		private static readonly List<Invocation> invokes = new List<Invocation>();
@@ -79,7 +78,6 @@ namespace UnityEngine
 			Context.Clear();
 			Resources.Clear();
 			pendingLoad = -1;
-			QuitRequested = false;
 			PlayerPrefs.DeleteAll();
 			Time.now = 0;
 			Time.deltaTime = 0;
@@ -185,7 +183,7 @@ namespace UnityEngine
 				b.awoken = true;
 				Call(b, "Awake");
 			}
-			if (b.isEnabled && !b.onEnabled && !b.destroyed && b.go.activeInHierarchy)
+			if (!b.onEnabled && !b.destroyed && b.go.activeInHierarchy)
 			{
 				b.onEnabled = true;
 				Call(b, "OnEnable");
@@ -234,7 +232,7 @@ namespace UnityEngine
 				if (b != null && b.onEnabled)
 				{
 					b.onEnabled = false;
-					StopCoroutines(b as MonoBehaviour, co => true);
+					StopCoroutines(b as MonoBehaviour);
 					Call(b, "OnDisable");
 				}
 			}
@@ -347,10 +345,7 @@ namespace UnityEngine
 
 		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
 			=> invokes.Add(new Invocation { owner = owner, method = method, due = Time.now + time, rate = rate, seq = ++invokeSeq });
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
-			=> invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-			=> invokes.Exists(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
+		internal static void CancelInvokes(MonoBehaviour owner) => invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
 
 		private static void RunInvokes()
 		{
@@ -375,7 +370,7 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 				return null;
@@ -384,7 +379,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, method = method, lastFrame = Time.frameCount };
+			Coroutine c = new Coroutine { owner = owner, lastFrame = Time.frameCount };
 			c.stack.Push(routine);
 			Step(c);
 			if (!c.done)
@@ -392,12 +387,12 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			if (owner == null)
 				return;
 			foreach (Coroutine c in coroutines)
-				if (ReferenceEquals(c.owner, owner) && which(c))
+				if (ReferenceEquals(c.owner, owner))
 					c.done = true;
 		}
 
@@ -461,7 +456,6 @@ namespace UnityEngine
 	{
 		private readonly ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>> queue = new ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>>();
 
-		public int Pending => queue.Count;
 		public override void Post(SendOrPostCallback d, object state) => queue.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state));
 		public override void Send(SendOrPostCallback d, object state) => Post(d, state);
 		public override SynchronizationContext CreateCopy() => this;

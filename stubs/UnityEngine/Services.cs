@@ -5,12 +5,6 @@ using System.IO;
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
-	}
-
 	public static class SceneManager
 	{
 		private static string[] files = new string[0];
@@ -19,9 +13,6 @@ namespace UnityEngine.SceneManagement
 		public static void SetScenes(params string[] sceneFiles) => files = (string[])sceneFiles.Clone();
 
 		public static int sceneCountInBuildSettings => files.Length;
-		public static Scene GetActiveScene() => new Scene { name = NameOf(Application.loadedLevel), buildIndex = Application.loadedLevel };
-		public static void LoadScene(int index) => Application.LoadLevel(index);
-		public static void LoadScene(string name) => Application.LoadLevel(name);
 
 		internal static string NameOf(int index)
 			=> index >= 0 && index < files.Length ? Path.GetFileNameWithoutExtension(files[index]) : string.Empty;
@@ -48,22 +39,16 @@ namespace UnityEngine.Advertisements
 {
 	public enum ShowResult
 	{
-		Failed,
-		Skipped,
 		Finished
 	}
 
 	public class ShowOptions
 	{
 		public Action<ShowResult> resultCallback { get; set; }
-		public string gamerSid { get; set; }
 	}
 
 	public static class Advertisement
 	{
-		public static bool isInitialized => true;
-		public static bool IsReady(string placementId = null) => true;
-
 		public static void Show(string placementId, ShowOptions showOptions)
 		{
 			Console.WriteLine("[ad] " + placementId);
@@ -71,7 +56,5 @@ namespace UnityEngine.Advertisements
 			if (callback != null)
 				Player.Context.Post(_ => callback(ShowResult.Finished), null);
 		}
-
-		public static void Show(string placementId) => Show(placementId, null);
 	}
 }

@@ -20,12 +20,9 @@ namespace UnityEngine
 			set { localPosition = parentT == null ? value : value - parentT.position; }
 		}
 
-		public Quaternion rotation { get => localRotation; set => localRotation = value; }
-		public Transform parent { get => parentT; set => SetParent(value, true); }
-		public Transform root => parentT == null ? this : parentT.root;
+		public Transform parent => parentT;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
 
 		public bool IsChildOf(Transform other)
 		{
@@ -33,26 +30,6 @@ namespace UnityEngine
 				if (ReferenceEquals(t, other))
 					return true;
 			return false;
-		}
-
-		// A child by name, or by path of names joined by '/'.
-		public Transform Find(string n)
-		{
-			Transform t = this;
-			foreach (string part in n.Split('/'))
-			{
-				Transform next = null;
-				foreach (Transform c in t.children)
-					if (c.name == part)
-					{
-						next = c;
-						break;
-					}
-				if (next == null)
-					return null;
-				t = next;
-			}
-			return t;
 		}
 
 		public void SetParent(Transform p) => SetParent(p, true);

@@ -13,19 +13,11 @@ namespace UnityEngine
 
 	public class CanvasGroup : Behaviour
 	{
-		public float alpha { get; set; } = 1;
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 }
 
 namespace UnityEngine.UI
 {
-	public class Selectable : MonoBehaviour
-	{
-		public bool interactable { get; set; } = true;
-	}
-
 	public class Text : MonoBehaviour
 	{
 		private string m_Text = string.Empty;
@@ -33,34 +25,16 @@ namespace UnityEngine.UI
 		public string text { get => m_Text; set => m_Text = value ?? string.Empty; }
 
 		public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
-		public int fontSize { get; set; } = 14;
 	}
 
-	public class InputField : Selectable
+	public class InputField : MonoBehaviour
 	{
-		public class OnChangeEvent : UnityEvent<string>
-		{
-		}
-
 		private string m_Text = string.Empty;
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
 
-		public string text
-		{
-			get { return m_Text; }
-			set
-			{
-				value = value ?? string.Empty;
-				if (m_Text == value)
-					return;
-				m_Text = value;
-				if (Live)
-					onValueChanged.Invoke(value);
-			}
-		}
+		public string text { get => m_Text; set => m_Text = value ?? string.Empty; }
 	}
 
-	public class Button : Selectable
+	public class Button : MonoBehaviour
 	{
 		public class ButtonClickedEvent : UnityEvent
 		{
@@ -69,7 +43,7 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 
-	public class Toggle : Selectable
+	public class Toggle : MonoBehaviour
 	{
 		public class ToggleEvent : UnityEvent<bool>
 		{
@@ -90,11 +64,9 @@ namespace UnityEngine.UI
 					onValueChanged.Invoke(value);
 			}
 		}
-
-		public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
 	}
 
-	public class Slider : Selectable
+	public class Slider : MonoBehaviour
 	{
 		public class SliderEvent : UnityEvent<float>
 		{

@@ -21,7 +21,8 @@ namespace AMQP
 		public static bool ShouldDisconnect;
 		public static Action OnDisconnection;
 		public static Action onUnableToConnect;
-		// Messages not yet published, and requests waiting for a reply (by CorrelationId): null until connected.
+		// Messages not yet published (none stay: Send publishes at once), and requests waiting for a reply
+		// (by CorrelationId): null until connected.
 		public static List<OutboundMessage> Unsent;
 		public static Dictionary<string, Request> Unreplied;
 
@@ -197,7 +198,6 @@ namespace AMQP
 							props.CorrelationId = request.CorrelationId;
 							Unreplied[request.CorrelationId] = request;
 						}
-						Unsent.Add(message);
 						publisher.BasicPublish(message.Exchange, message.RoutingKey, props, Encoding.UTF8.GetBytes(message.DataAsString ?? ""));
 						sent = true;
 					}
@@ -206,7 +206,6 @@ namespace AMQP
 						Console.Error.WriteLine("AMQP: publish of " + message.Code + " failed: " + e.Message);
 						if (request != null) Unreplied.Remove(request.CorrelationId);
 					}
-					Unsent.Remove(message);
 				}
 			}
 			if (!sent)

@@ -67,9 +67,9 @@ public class GameTimer : MonoBehaviour
 	
 	public void OnGetTimeFailure(string response)
 	{
-		// Retries straight away with no limit or delay for as long as the server keeps failing.
-		Networking.instance.SendToServer("{}", "1010", "Timer:"
-                                         , OnGetTimeSuccess, OnGetTimeFailure);
+		// Tries again after the network latency, for as long as the server keeps failing; a failure
+		// can come at once, so an immediate retry would never return.
+		Invoke("GetTimeFromServer", Networking.NETWORK_LATENCY);
 	}
 	
 	public void RunTimer()

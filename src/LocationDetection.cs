@@ -17,10 +17,10 @@ public class LocationDetection{
 		Input.location.Start();
 		
 		int timeout = 0;
-	    // Busy-waits on the calling thread with no yield; the limit is 6000 loop passes, not a
-	    // span of time.
+	    // Waits on the calling thread with no yield, a millisecond a pass, for at most 6000 passes.
 	    while(Input.location.status == LocationServiceStatus.Initializing) 
 		{
+			System.Threading.Thread.Sleep(1);
 			timeout++;
 			if (timeout > 6000)
 			{

@@ -608,7 +608,7 @@ public class Networking : Singleton<Networking>
 		IsConnectingToAMQP = false;
 
 		string userEmail=PlayerPrefs.GetString("email", string.Empty);
-		string userPassword=PlayerPrefs.GetString("password", string.Empty);
+		string userPassword=Singleton<ConnectionManager>.instance.password;
 
 		if(!string.IsNullOrEmpty(userEmail) && !string.IsNullOrEmpty(userPassword))
 		{
@@ -665,6 +665,10 @@ public class Networking : Singleton<Networking>
 		{
 			AndroidDialogBox.showMessage("Request Timed Out!","Please check your internet connection & try again.");
 		}
+		else if(response.Equals("No Internet") || response.Equals("AMQP Disconnected"))
+		{
+			// Login has already told the user, or is connecting again.
+		}
 		else
 		{
 			AndroidDialogBox.showMessage("Unknown error!",response);
@@ -716,9 +720,9 @@ public class Networking : Singleton<Networking>
 					
 					var isSuccess = (bool) res["success"];
 					
-					if (isSuccess && OnSuccess != null)
+					if (isSuccess)
 					{
-						OnSuccess(reply.DataAsString);
+						if(OnSuccess != null) OnSuccess(reply.DataAsString);
 					}
 					else
 					{
@@ -728,6 +732,7 @@ public class Networking : Singleton<Networking>
 				catch(Exception e)
 				{
 					Debug.LogError("GeneralQuery "+debugString+"-Exception:  " + e.Message);
+					if(OnFailure != null) OnFailure();
 				}
 			})
 				.OnFailed( delegate (OutboundMessage message )

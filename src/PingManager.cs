@@ -38,7 +38,7 @@ public class PingManager : Singleton<PingManager>
     public void AMQPConnectionCallBack()
     {
         string email = PlayerPrefs.GetString("email", string.Empty);
-        string password = PlayerPrefs.GetString("password", string.Empty);
+        string password = Singleton<ConnectionManager>.instance.password;
 
         if (!string.IsNullOrEmpty(email) && !string.IsNullOrEmpty(password))
         {

@@ -11,6 +11,11 @@ public class RegisterationScript : MonoBehaviour
 
     public void OnRegisterationClick()
     {
+        if (!Password.text.Equals(ConfirmPassword.text))
+        {
+            AndroidDialogBox.showMessage("Invalid Entries!", "Password and Confirm Password fields do not match!");
+            return;
+        }
         Dictionary<string, object> registerationPair = new Dictionary<string, object>();
         registerationPair.Add("userName", EmailAddress.text);
         registerationPair.Add("password", Password.text);

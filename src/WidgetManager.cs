@@ -65,6 +65,7 @@ public class WidgetManager : Singleton<WidgetManager>
     {
         foreach(Widget w in m_stack)
             Destroy(w.gameObject);
+        m_stack.Clear();
     }
 
     public void UnWindStackTillGameObject(String GameObjectName)

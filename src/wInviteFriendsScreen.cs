@@ -27,6 +27,7 @@ public class wInviteFriendsScreen : Widget
 	
 	public static string GameID;
 	private int count;
+	private int apiRetries;
 	private bool AtleastOneFriendInvited;
 	
 	private Dictionary<string, string> friend;
@@ -109,7 +110,10 @@ public class wInviteFriendsScreen : Widget
 		{
 			MonoBehaviour.print ("API Callback failure");
 			MonoBehaviour.print (result.Error);
-			FB.API ("/me?fields=id,friends", HttpMethod.GET, APICallback);
+			if(apiRetries++ < 3)
+				FB.API ("/me?fields=id,friends", HttpMethod.GET, APICallback);
+			else
+				OnRetrieveFriendsFailure (result.Error);
 		}
 		else
 		{
@@ -144,8 +148,13 @@ public class wInviteFriendsScreen : Widget
 				else
 				{
 					AndroidDialogBox.showMessage("No Friends!", "None of your facebook friends have started playing the game yet.");
+					Singleton<WidgetManager>.instance.PopAllLoaders ();
 				}
 				
+			}
+			else
+			{
+				Singleton<WidgetManager>.instance.PopAllLoaders ();
 			}
 		}
 	}

@@ -74,7 +74,7 @@ public class wLoginScreen : Widget
 		#endif
 		
 		PlayerPrefs.SetString ("email", EmailAddressField.text.Trim());
-		PlayerPrefs.SetString ("password", PasswordField.text);
+		PlayerPrefs.DeleteKey ("password");
 		
 		
 		Singleton<ConnectionManager>.instance.email = EmailAddressField.text.Trim ();

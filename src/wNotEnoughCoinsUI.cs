@@ -35,7 +35,7 @@ public class wNotEnoughCoinsUI : Widget
 	public void OnBuyMoreCoinsClick()
 	{
 		gameObject.SetActive(false);
-		InAppsUI.SetActive(false);
+		InAppsUI.SetActive(true);
 	}
 
 	public void OnBackButtonClick()

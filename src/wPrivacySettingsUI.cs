@@ -50,7 +50,7 @@ using Newtonsoft.Json;
 	private void OnFriendsOnlyButtonClick()
 	{
 		Debug.Log ("OnFriendsOnlyButtonClick");
-		changePrivacy (1);
+		changePrivacy (2);
 	}
 	
 	

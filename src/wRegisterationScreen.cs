@@ -92,7 +92,7 @@ public class wRegisterationScreen : Widget
 		SendPing();	
 		Debug.Log("Registeration Success: " +response);
 		PlayerPrefs.SetString("email", EmailAddress.text.Trim());
-		PlayerPrefs.SetString("password", Password.text);
+		PlayerPrefs.DeleteKey("password");
 		Singleton<ConnectionManager>.instance.email = EmailAddress.text.Trim();
 		Singleton<ConnectionManager>.instance.password = Password.text;
 		Singleton<WidgetManager>.instance.Pop (true);
@@ -106,6 +106,9 @@ public class wRegisterationScreen : Widget
 		}
 		else if(response.Equals("Response failed!")){
 			AndroidDialogBox.showMessage("Request Timed Out!", "Please check your internet connection & try again.");
+		}
+		else{
+			AndroidDialogBox.showMessage("Unknown error!", response);
 		}
 		Debug.Log("Registeration Failure: " +response);
 	}

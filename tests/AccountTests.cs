@@ -9,8 +9,9 @@ public class AccountTests : GameTest
 		Do("location 40 10");
 		Games game = RegisterWithGame("zara@example.com");
 		Assert.Equal("zara@example.com", PlayerPrefs.GetString("email"));
-		Assert.Equal("secret1", PlayerPrefs.GetString("password"));
+		Assert.Equal("", PlayerPrefs.GetString("password"));
 		Assert.Equal("zara@example.com", Singleton<ConnectionManager>.instance.email);
+		Assert.Equal("secret1", Singleton<ConnectionManager>.instance.password);
 		Assert.Contains("[ping] started for zara@example.com on " + AMQP.Client.CommunicationExchange, Output.ToString());
 		Assert.InRange(LastLocation(game), 39.9, 40.1);
 		Assert.Equal(0, Player.Exceptions.Count);
@@ -23,10 +24,11 @@ public class AccountTests : GameTest
 		Player.Reset();
 		Host.Program.Boot();
 		Until(() => Top == WidgetNames.HomeUI && Connected);
+		PlayerPrefs.SetString("password", "secret1");
 		Do("location 41 11", "click LoginButton", "type EmailAddressField zara@example.com", "type PasswordField secret1", "click LoginButton");
 		Until(() => Top == WidgetNames.DashboardUI);
 		Assert.Equal(game._id, Singleton<GameManager>.instance.GamesInProgress[0]._id);
-		Assert.Equal("secret1", PlayerPrefs.GetString("password"));
+		Assert.Equal("", PlayerPrefs.GetString("password"));
 		Assert.Equal(new[] { WidgetNames.DashboardUI, WidgetNames.LoginUI, WidgetNames.HomeUI }, Singleton<WidgetManager>.instance.m_stack.ConvertAll(w => w.Name));
 		Assert.Contains("[ping] started for zara@example.com", Output.ToString());
 		Assert.InRange(LastLocation(game), 40.9, 41.1);
@@ -52,6 +54,12 @@ public class AccountTests : GameTest
 		Until(() => Connected && Top == WidgetNames.PublicGameUI);
 		Do("click StartGameButton");
 		Until(() => Game != null && Top == WidgetNames.DashboardUI);
+		AMQP.Client.Instance.Disconnect();
+		Until(() => !AMQP.Client.Instance.IsConnected);
+		Singleton<Networking>.instance.AMQPConnectionCallBack();
+		Until(() => Connected);
+		Assert.DoesNotContain("[quit]", Output.ToString());
+		Assert.DoesNotContain("Unknown error!", Output.ToString());
 	}
 
 	[Fact]

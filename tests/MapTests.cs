@@ -38,6 +38,10 @@ public class MapTests : GameTest
 		Player.Frame(1f);
 		Until(() => Text("TimerText") == "71:59" || Text("TimerText") == "71:58");
 		Assert.Equal(AppScenes.Map, (AppScenes)Application.loadedLevel);
+		AMQP.Client.Instance.Disconnect();
+		Until(() => !AMQP.Client.Instance.IsConnected && !Singleton<ConnectionManager>.instance.IsConnecting);
+		GameObject.Find("GameTimer").GetComponent<GameTimer>().GetTimeFromServer();
+		Until(() => Connected && Shown<Slider>("GameCountDownTimer").value < 3 * 24 * 3600);
 	}
 
 	[Fact]
@@ -172,7 +176,7 @@ public class MapTests : GameTest
 		OpenMap();
 		Assert.Null(GameObject.Find("WatchVideoButton"));
 		Do("click BuyMoreCoinsButton");
-		Assert.Null(GameObject.Find("InAppsUI"));
+		Assert.NotNull(GameObject.Find("InAppsUI"));
 		Assert.Null(GameObject.Find("NotEnoughCoinsUI"));
 	}
 }

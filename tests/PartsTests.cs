@@ -23,9 +23,13 @@ public class PartsTests : GameTest
 		RegisterationScript registeration = Panel<RegisterationScript>("NickName", "RealName", "EmailAddress", "Password", "ConfirmPassword");
 		registeration.EmailAddress.text = "zara@example.com";
 		registeration.Password.text = "secret1";
+		registeration.ConfirmPassword.text = "secret2";
 		registeration.RegisterationUI = new GameObject("RegisterationPanel");
 		registeration.DashboardUI = new GameObject("DashboardPanel");
 		registeration.DashboardUI.SetActive(false);
+		registeration.OnRegisterationClick();
+		Assert.Equal("Password and Confirm Password fields do not match!", Said("Invalid Entries!"));
+		registeration.ConfirmPassword.text = "secret1";
 		registeration.OnRegisterationClick();
 		Until(() => registeration.DashboardUI.activeSelf);
 		Assert.False(registeration.RegisterationUI.activeSelf);
@@ -47,11 +51,11 @@ public class PartsTests : GameTest
 		ItemList list = new GameObject("List").AddComponent<ItemList>();
 		list.gameObject.AddComponent<ScrollContent>();
 		list.Prefab = ((GameObject)Resources.Load("prefabs/GameItem")).GetComponent<GameItemScript>();
-		Player.Frame(0.02f);
 		List<Games> games = new List<Games>();
 		for (int i = 0; i < 4; i++)
 			games.Add(new Games { _id = "g" + i, gameName = "Game " + i });
 		list.Items = games;
+		Player.Frame(0.02f);
 		Assert.Equal(4, list.transform.childCount);
 		Assert.Equal("g1", ((GameObject)list.GetCenter()).name);
 		GameObject extra = Object.Instantiate((GameObject)Resources.Load("prefabs/GameItem"));
@@ -103,10 +107,10 @@ public class PartsTests : GameTest
 		}
 		Singleton<PingManager>.instance.AMQPConnectionCallBack();
 		Said("Successfully Reconnected!");
-		PlayerPrefs.SetString("password", "wrong");
+		Singleton<ConnectionManager>.instance.password = "wrong";
 		Singleton<PingManager>.instance.AMQPConnectionCallBack();
 		Assert.Equal("Email address or password is incorrect.", Said("Wrong Credentials!"));
-		PlayerPrefs.DeleteAll();
+		Singleton<ConnectionManager>.instance.password = null;
 		Singleton<ConnectionManager>.instance.IsConnecting = true;
 		Singleton<PingManager>.instance.AMQPConnectionCallBack();
 		Assert.False(Singleton<ConnectionManager>.instance.IsConnecting);
@@ -120,6 +124,7 @@ public class PartsTests : GameTest
 		Assert.Equal("Please enable your location services.", Said("Error"));
 		Do("location fail", "click StartGameButton");
 		Assert.Equal("Unable to determine device location", Said("Error"));
+		Input.location.startSeconds = 0.2f;
 		Do("location 31.5 74.3", "click StartGameButton");
 		Until(() => Game != null);
 	}
@@ -153,5 +158,10 @@ public class PartsTests : GameTest
 		Assert.Empty(widgets.m_stack);
 		widgets.Pop();
 		widgets.PopAllLoaders();
+		widgets.Push(WidgetNames.HomeUI);
+		widgets.Push(WidgetNames.LoginUI);
+		widgets.UnWindStack();
+		Player.Frame(0.02f);
+		Assert.Empty(widgets.m_stack);
 	}
 }

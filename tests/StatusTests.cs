@@ -85,7 +85,10 @@ public class StatusTests : GameTest
 		Register("zara@example.com");
 		Do("click StatusButton", "click PrivacyButton", "click CancelButton", "click PrivacyButton", "click NobodyButton");
 		Said("Privacy Change Success!");
+		Do("click StatusButton", "click PrivacyButton", "click FriendsOnlyButton");
+		Said("Privacy Change Success!");
 		Operator("set", "zara@example.com", "{\"gold\":500,\"stats\":{\"totalTimeSurvived\":450000,\"humanInfected\":25,\"zombieSlayersInfected\":7,\"missionsCompleted\":4}}");
+		Assert.Contains("privacy 2", Output.ToString());
 		Do("click StatusButton", "click StatsButton");
 		Until(() => Top == WidgetNames.StatsUI);
 		Player.Frame(0.02f);

@@ -454,7 +454,7 @@ namespace GameServer
 			json.Remove("wallet");
 			json.Remove("userName");
 			JsonConvert.PopulateObject(json.ToString(), user);
-			return "set " + user.userName + ": gold " + user.gold + ", stats " + JObject.FromObject(user.stats).ToString(Formatting.None);
+			return "set " + user.userName + ": gold " + user.gold + ", privacy " + user.privacy + ", stats " + JObject.FromObject(user.stats).ToString(Formatting.None);
 		}
 
 		// ---- state ----

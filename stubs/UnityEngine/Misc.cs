@@ -41,6 +41,7 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Put(key, value); }
 		public static void SetInt(string key, int value) { Put(key, value); }
+		public static void DeleteKey(string key) { lock (values) values.Remove(key); }
 		public static void DeleteAll() { lock (values) values.Clear(); }
 	}
 
@@ -110,14 +111,18 @@ namespace UnityEngine
 		public float longitude;
 	}
 
-	// The device's location: set by the host or a test (enabled or not, a position, or a failure).
+	// The device's location: set by the host or a test (enabled or not, a position, a failure, or
+	// the seconds it takes to start).
 	public class LocationService
 	{
 		private LocationInfo data;
+		private LocationServiceStatus state;
+		private DateTime readyAt;
 
 		public bool isEnabledByUser { get; set; }
 		public bool fails;
-		public LocationServiceStatus status { get; private set; }
+		public float startSeconds;
+		public LocationServiceStatus status => state == LocationServiceStatus.Initializing && DateTime.UtcNow >= readyAt ? LocationServiceStatus.Running : state;
 
 		public LocationInfo lastData => data;
 
@@ -134,14 +139,16 @@ namespace UnityEngine
 
 		public void Start()
 		{
-			status = fails || !isEnabledByUser ? LocationServiceStatus.Failed : LocationServiceStatus.Running;
+			state = fails || !isEnabledByUser ? LocationServiceStatus.Failed : startSeconds > 0 ? LocationServiceStatus.Initializing : LocationServiceStatus.Running;
+			readyAt = DateTime.UtcNow.AddSeconds(startSeconds);
 		}
 
 		internal void Reset()
 		{
 			isEnabledByUser = true;
 			fails = false;
-			status = LocationServiceStatus.Stopped;
+			startSeconds = 0;
+			state = LocationServiceStatus.Stopped;
 			data = new LocationInfo();
 			SetPosition(31.4754f, 74.3431f);
 		}

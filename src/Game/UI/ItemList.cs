@@ -14,7 +14,7 @@ namespace Game.UI
     {
         public ItemIcon Prefab;
         protected IEnumerable items;
-        public List<ItemIcon> PrefabObjects;
+        public List<ItemIcon> PrefabObjects = new List<ItemIcon>();
 
 		void OnEnable()
         {
@@ -23,9 +23,8 @@ namespace Game.UI
 
         public void Start()
         {
-            // Items set before Start runs would hit a null list in Clear, so the list must exist
-            // before any assignment.
-            PrefabObjects = new List<ItemIcon>();
+            // The list is made with the component, so icons made by Items set before Start stay tracked.
+            PrefabObjects = PrefabObjects ?? new List<ItemIcon>();
         }
 
         public virtual void Refresh()

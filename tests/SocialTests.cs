@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using Facebook.Unity;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -40,15 +42,15 @@ public class SocialTests : GameTest
 	[Fact]
 	public void InvitingWithNoFriendsOrNoSignInClosesTheLoader()
 	{
-		System.Environment.SetEnvironmentVariable("FB_FRIENDS", "");
+		Environment.SetEnvironmentVariable("FB_FRIENDS", "");
 		Register("zara@example.com");
 		Do("click PrivateGameButton", "click InviteFriendsButton");
 		Said("No Friends!", 5);
 		Player.Frame(0.02f);
 		Assert.Equal(WidgetNames.InviteFriendsUI, Top);
 		Do("click BackButton");
-		Facebook.Unity.AccessToken.CurrentAccessToken = null;
-		System.Environment.SetEnvironmentVariable("FB_USER_ID", "");
+		AccessToken.CurrentAccessToken = null;
+		Environment.SetEnvironmentVariable("FB_USER_ID", "");
 		Do("type RealNameField Night Run", "type VirtualHumansField 2", "click StartGameButton");
 		Assert.Equal("Nobody is logged in", Said("Friends received failure", 5));
 		Assert.Equal(WidgetNames.InviteFriendsUI, Top);

@@ -91,7 +91,7 @@ public class GameTimer : MonoBehaviour
 			CancelInvoke();
 			AndroidDialogBox.showMessage("Game ended", "Game Has Ended.");
 			Destroy(GameObject.Find("Map"));
-			Application.LoadLevel(0);
+			Application.LoadLevel((int)AppScenes.Login);
 			return;
 		}
 		 
@@ -110,7 +110,7 @@ public class GameTimer : MonoBehaviour
 			CancelInvoke();
 			AndroidDialogBox.showMessage("Game ended", "Elapsed time is more than max game time.");
 			Destroy(GameObject.Find("Map"));
-			Application.LoadLevel (0);
+			Application.LoadLevel ((int)AppScenes.Login);
 			return;
 		}
 		

@@ -93,7 +93,7 @@ public class Hotzone : MonoBehaviour {
 	{
 		GameManager.instance.ShowHotzone = false;
 		Destroy(GameObject.Find ("Map"));
-		Application.LoadLevel(0);
+		Application.LoadLevel((int)AppScenes.Login);
 		
 	}
 }

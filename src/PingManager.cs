@@ -53,7 +53,7 @@ public class PingManager : Singleton<PingManager>
         else
         {
             Singleton<ConnectionManager>.instance.IsConnecting = false;
-            if (Application.loadedLevel == 0)
+            if (Application.loadedLevel == (int)AppScenes.Login)
                Singleton<WidgetManager>.instance.Pop();
         }
     }
@@ -61,7 +61,7 @@ public class PingManager : Singleton<PingManager>
     public void OnLoginSuccess(string response)
     {
         Singleton<ConnectionManager>.instance.IsConnecting = false;
-        if (Application.loadedLevel == 0)
+        if (Application.loadedLevel == (int)AppScenes.Login)
             Singleton<WidgetManager>.instance.Pop();
 
         AndroidDialogBox.showMessage("Successfully Reconnected!", string.Empty);
@@ -70,7 +70,7 @@ public class PingManager : Singleton<PingManager>
     public void OnLoginFailure(string response)
     {
         Singleton<ConnectionManager>.instance.IsConnecting = false;
-        if(Application.loadedLevel == 0)
+        if(Application.loadedLevel == (int)AppScenes.Login)
             Singleton<WidgetManager>.instance.Pop();
 
         if(response.Contains("AUTH001"))

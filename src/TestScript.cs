@@ -3,6 +3,6 @@ using UnityEngine;
 public class TestScript : MonoBehaviour {
     public void FUCKME()
     {
-        Application.LoadLevel(0);
+        Application.LoadLevel((int)AppScenes.Login);
     }
 }

@@ -70,7 +70,7 @@ public class wPublicGameScreen : Widget
 	{
 		Debug.Log ("OnShowMyHotZoneButtonClick Called");
 		Singleton<GameManager>.instance.ShowHotzone = true;
-		Application.LoadLevel(1);
+		Application.LoadLevel((int)AppScenes.Map);
 	}
 
 	void OnStartGameButtonClick()

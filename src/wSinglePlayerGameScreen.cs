@@ -68,7 +68,7 @@ public class wSinglePlayerGameScreen : Widget
 	{
 		Debug.Log ("OnShowMyHotZoneButtonClick Called");
 		Singleton<GameManager>.instance.ShowHotzone = true;
-		Application.LoadLevel (1);
+		Application.LoadLevel ((int)AppScenes.Map);
 	}
 
 	void OnStartGameButtonClick()

@@ -621,8 +621,8 @@ public class Networking : Singleton<Networking>
 			Debug.Log("Login JSON prepared.");
 			
 			Singleton<Networking>.instance.Login(jsonData,
-			                                     new Action<string>(OnLoginSuccess),
-			                                     new Action<string>(OnLoginFailure));
+			                                     OnLoginSuccess,
+			                                     OnLoginFailure);
 		}
 		else
 		{

@@ -190,7 +190,7 @@ public class wPrivateGameScreen : Widget
 			dict.Add("latitude", lat);
             dict.Add("bots", VirtualHumansField.text.Trim());
 			string json = JsonConvert.SerializeObject(dict);	
-			Singleton<Networking>.instance.SendToServer(json, "3000", "Private Game Creation", new Action<string>(OnPrivateGameCreationSuccess), new Action<string>(OnPrivateGameCreationFailure));
+			Singleton<Networking>.instance.SendToServer(json, "3000", "Private Game Creation", OnPrivateGameCreationSuccess, OnPrivateGameCreationFailure);
 		}
 	}
 	

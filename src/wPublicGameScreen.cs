@@ -98,7 +98,7 @@ public class wPublicGameScreen : Widget
 			dict.Add("latitude", lat);
 			dict.Add("bots", 5);
 			string json = JsonConvert.SerializeObject(dict);	
-			Singleton<Networking>.instance.SendToServer(json, "3000", "Public Game Creation", new Action<string>(OnPublicGameCreationSuccess), new Action<string>(OnPublicGameCreationFailure));
+			Singleton<Networking>.instance.SendToServer(json, "3000", "Public Game Creation", OnPublicGameCreationSuccess, OnPublicGameCreationFailure);
 		}
 	}
 	

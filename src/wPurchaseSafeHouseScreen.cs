@@ -41,7 +41,7 @@ public class wPurchaseSafeHouseScreen : Widget
 			dict.Add("long", longi);
 			dict.Add("purchase", 1);
 			string json = JsonConvert.SerializeObject(dict);
-			Singleton<Networking>.instance.SendToServer(json, "2000", string.Empty, new Action<string>(OnCreateHomeSafeHouseSuccess), new Action<string>(OnCreateHomeSafeHouseFailure));
+			Singleton<Networking>.instance.SendToServer(json, "2000", string.Empty, OnCreateHomeSafeHouseSuccess, OnCreateHomeSafeHouseFailure);
 		}
 	}
 

@@ -83,7 +83,7 @@ public class wRegisterationScreen : Widget
             dict.Add("codeName", "aaho");
 			
 			string json = JsonConvert.SerializeObject(dict);
-			Singleton<Networking>.instance.RegisterNewUser(json, new Action<string>(OnRegisterationSuccess), new Action<string>(OnRegisterationFailure));
+			Singleton<Networking>.instance.RegisterNewUser(json, OnRegisterationSuccess, OnRegisterationFailure);
 		}
 	}
 	

@@ -57,7 +57,7 @@ public class wResetPasswordScreen : Widget
 		dict.Add("password", CurrentPasswordField.text);
 		dict.Add("newPassword", NewPasswordField.text);
 		string json = JsonConvert.SerializeObject(dict);
-		Singleton<Networking>.instance.SendToServer(json, "1005", string.Empty, new Action<string>(OnPasswordChangedSuccess), new Action<string>(OnPasswordChangedFailure));
+		Singleton<Networking>.instance.SendToServer(json, "1005", string.Empty, OnPasswordChangedSuccess, OnPasswordChangedFailure);
 	}
 
 	public void OnPasswordChangedSuccess(string response){

@@ -70,7 +70,7 @@ public class WidgetManager : Singleton<WidgetManager>
 
     public void UnWindStackTillGameObject(String GameObjectName)
     {
-        for (int i = 0; i < m_stack.Count;i--,i++)
+        for (int i = 0; i < m_stack.Count;)
         {
             if (m_stack[i].gameObject.name.Contains(GameObjectName))
             {

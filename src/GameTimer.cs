@@ -115,7 +115,7 @@ public class GameTimer : MonoBehaviour
 		}
 		
 		// Example: 3 days is 259200 s, and after 3600 s have elapsed the value is 255600.
-		GameCountDownTimer.value = (float) (GameCountDownTimer.maxValue - elapsedTimeInSeconds);
+		GameCountDownTimer.value = GameCountDownTimer.maxValue - elapsedTimeInSeconds;
 		
 		//Show time in UI
 		int ss = ((int)GameCountDownTimer.value) % 60;

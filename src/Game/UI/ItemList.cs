@@ -18,7 +18,6 @@ namespace Game.UI
 
 		void OnEnable()
         {
-            ;
         }
 
         public void Start()

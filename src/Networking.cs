@@ -169,14 +169,14 @@ public class Networking : Singleton<Networking>
 			Client.On("1002", (InboundMessage message) =>
 			              {
 							Debug.Log("1002-Return msg: " + message.DataAsString);
-			                Dictionary<string, double> test = new Dictionary<string, double>();
+			                Dictionary<string, double> locationPair = new Dictionary<string, double>();
 							double lattitude=31.475400924682617;
 							double longitude=74.34310150146484;
 							if(LocationDetection.DetectLocation(ref lattitude,ref longitude))
 							{
-								test.Add("longitude", longitude);
-								test.Add("latitude", lattitude);
-								string locationData = JsonConvert.SerializeObject(test);
+								locationPair.Add("longitude", longitude);
+								locationPair.Add("latitude", lattitude);
+								string locationData = JsonConvert.SerializeObject(locationPair);
 								new OutboundMessage("1002", null, locationData).Send();
 								
 							}		
@@ -612,11 +612,11 @@ public class Networking : Singleton<Networking>
 
 		if(!string.IsNullOrEmpty(userEmail) && !string.IsNullOrEmpty(userPassword))
 		{
-			Dictionary<string, object> test = new Dictionary<string, object>();
+			Dictionary<string, object> loginPair = new Dictionary<string, object>();
 			
-			test.Add("userName" ,userEmail);
-			test.Add("password" , userPassword);
-			string jsonData = JsonConvert.SerializeObject(test);
+			loginPair.Add("userName" ,userEmail);
+			loginPair.Add("password" , userPassword);
+			string jsonData = JsonConvert.SerializeObject(loginPair);
 			
 			Debug.Log("Login JSON prepared.");
 			

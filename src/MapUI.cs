@@ -72,7 +72,7 @@ public class MapUI : MonoBehaviour {
 	public void OnHomeButtonClick()
 	{
 		Destroy(GameObject.Find ("Map"));
-		// Loads the scene by name, while Hotzone and GameTimer go back by index 0.
+		// Loads the scene by name, while Hotzone and GameTimer go back by the index of AppScenes.Login.
 		Application.LoadLevel("Main");
 	}
 	
